@@ -296,7 +296,7 @@ gory failures....
                                     "N", "S", "E", "W",
                                     ".", "GET", "TAKE", "PUT", "DROP", "I", "INVENT", "L", "LOOK", "GO",
                                     "XQY", "SPRAY", "SWING", "FIRE", "SHOOT", "OIL", "KILL", "PANEL", "CLIMB", "PRESS", "PUSH", "TOUCH",
-                                    "XYQ", "SAY", "P"
+                                    "XYQ", "SAY", "P", "HELP"
             };
             // This array's order must match the NounType enum exactly, since a noun is found by
             // casting the enum to an index. "TREASU" is "TREASURE" cut to 6 characters.
@@ -488,6 +488,9 @@ gory failures....
                     break;
                 case 29:
                     verb_drop(noun);
+                    break;
+                case 30:
+                    verb_help();
                     break;
             }
             // The room is redrawn after every command, which also triggers any attack from a
@@ -698,6 +701,7 @@ gory failures....
 
         void verb_look(NounType noun)
         {
+            szActionDescription += szRoomDescription + "\n";
         }
 
         void verb_go(NounType noun)
@@ -928,6 +932,10 @@ gory failures....
         }
         void verb_help()
         {
+            szActionDescription += "To move about, use the directions NORTH, SOUTH, EAST, and WEST (N, S, E, and\n"
+                +"W will suffice) and/or GO.  To pick up something, say GET, TAKE, or .; to put\n"
+                +"it down say DROP, PUT, or P.  To see what you are holding, say I or INVENT;\n"
+                +"to look about the room again, say L or LOOK.\n";
         }
 
         #region Save and Load test functions
