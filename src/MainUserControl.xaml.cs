@@ -968,6 +968,7 @@ gory failures....
                 catch (Exception e)
                 {
                     szActionDescription += "Error creating file \"" + filename + "\":\n" + e.Message + "\n";
+                    this.InvalidateVisual();
                     return;
                 }
                 for (int i = 0; i < ob.Length; i++)
@@ -1009,6 +1010,7 @@ gory failures....
                 catch (Exception e)
                 {
                     szActionDescription += "Could not open \"" + filename + "\":\n" + e.Message + "\n";
+                    this.InvalidateVisual();
                     return;
                 }
                 string line;
@@ -1025,11 +1027,16 @@ gory failures....
                     cp = Int32.Parse(line);
 
                     sw.Close();
+                    // A loaded game can be played on, even after the adventure has ended.
+                    textBox1.Visibility = Visibility.Visible;
+                    show_room();
+                    this.InvalidateVisual();
                 }
                 catch (Exception e)
                 {
                     szActionDescription += "Error reading \"" + filename + "\":\n" + e.Message + "\n";
                     adventure_over();
+                    this.InvalidateVisual();
                     return;
                 }
             }
