@@ -1034,6 +1034,7 @@ gory failures....
                 }
                 catch (Exception e)
                 {
+                    sw.Close();
                     szActionDescription += "Error reading \"" + filename + "\":\n" + e.Message + "\n";
                     adventure_over();
                     this.InvalidateVisual();
