@@ -956,7 +956,7 @@ gory failures....
             bool? result = dlg.ShowDialog();
 
             // Process save file dialog box results
-            if (result == true && result == true)
+            if (result == true)
             {
                 // Save document
                 string filename = dlg.FileName;
@@ -998,7 +998,7 @@ gory failures....
             bool? result = dlg.ShowDialog();
 
             // Process open file dialog box results
-            if (result == true && result == true)
+            if (result == true)
             {
                 // Load document
                 string filename = dlg.FileName;
