@@ -1002,10 +1002,10 @@ gory failures....
             {
                 // Load document
                 string filename = dlg.FileName;
-                StreamReader sw;
+                StreamReader sr;
                 try
                 {
-                    sw = new StreamReader(filename);
+                    sr = new StreamReader(filename);
                 }
                 catch (Exception e)
                 {
@@ -1018,15 +1018,15 @@ gory failures....
                 {
                     for (int i = 0; i < ob.Length; i++)
                     {
-                        line = sw.ReadLine();
+                        line = sr.ReadLine();
                         ob[i].room = Int32.Parse(line);
                     }
-                        line = sw.ReadLine();
-                        p[14].exit[1] = Int32.Parse(line);
-                    line = sw.ReadLine();
+                    line = sr.ReadLine();
+                    p[14].exit[1] = Int32.Parse(line);
+                    line = sr.ReadLine();
                     cp = Int32.Parse(line);
 
-                    sw.Close();
+                    sr.Close();
                     // A loaded game can be played on, even after the adventure has ended.
                     textBox1.Visibility = Visibility.Visible;
                     show_room();
@@ -1034,7 +1034,7 @@ gory failures....
                 }
                 catch (Exception e)
                 {
-                    sw.Close();
+                    sr.Close();
                     szActionDescription += "Error reading \"" + filename + "\":\n" + e.Message + "\n";
                     adventure_over();
                     this.InvalidateVisual();
