@@ -602,16 +602,16 @@ gory failures....
             }
 
             // Check carrying capacity
-            int sample = 0;
+            int carried = 0;
             for (int i = 1; i < ob.Length; i++)
             {
                 if (ob[i].room == 16)
                 {
-                    sample++;
+                    carried++;
                 }
             }
             // Taking is refused once 7 or more objects are held, so at most 7 can be carried.
-            if (sample > 6)
+            if (carried > 6)
             {
                 szActionDescription += "You are currently holding too much. Try: TAKE INVENTORY\n";
                 return;
