@@ -579,7 +579,7 @@ gory failures....
                 verb_what();
                 return;
             }
-            else if ((int)noun <= 4)
+            else if (noun <= NounType.WEST)
             {
                 szActionDescription += "I don't get it.\n";
                 return;
@@ -676,7 +676,7 @@ gory failures....
                 return;
             }
             // Convert from noun to object index.
-            if ((int)noun >= 1 && (int)noun <= 4)
+            if (noun >= NounType.NORT && noun <= NounType.WEST)
             {
                 szActionDescription += "I don't get it.\n";
                 return;
